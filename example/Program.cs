@@ -13,10 +13,7 @@ public static class Program
     public static void Main()
     {
         Scenes.Register();
-        SceneManager.LoadScene("Main Menu");
-        // One frame loads the scene, the next starts it.
-        EngineHost.PlayFrame();
-        EngineHost.PlayFrame();
+        Open("Main Menu");
 
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -28,6 +25,20 @@ public static class Program
                 EngineHost.PlayFrame();
             }
         }
+    }
+
+    // Loads the scene and plays until its Starts have run: one frame loads it, the next starts it.
+    public static void Open(string scene)
+    {
+        SceneManager.LoadScene(scene);
+        EngineHost.PlayFrame();
+        EngineHost.PlayFrame();
+    }
+
+    // The first active component of that type, the persistent Game Manager's included.
+    public static Component FindActive(Type type)
+    {
+        return EngineHost.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent(type)).FirstOrDefault(c => c != null);
     }
 
     private static void Run(string[] words)
@@ -63,8 +74,7 @@ public static class Program
     private static void Tap(string typeName, string methodName, string argument)
     {
         Type type = typeof(GameManager).Assembly.GetType(typeName);
-        Component component = type == null ? null : EngineHost.Objects.Where(o => o.activeInHierarchy)
-            .Select(o => o.GetComponent(type)).FirstOrDefault(c => c != null);
+        Component component = type == null ? null : FindActive(type);
         MethodInfo method = type?.GetMethods(BindingFlags.Public | BindingFlags.Instance)
             .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == (argument == null ? 0 : 1));
         if (type == null || method == null)

@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 // The engine stand-in and GameManager.instance are static, so tests run one at a time.
@@ -30,20 +29,12 @@ static class Game
         typeof(Purchaser).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         UnityEngine.Random.InitState(1);
         Scenes.Register();
-        Open("Main Menu");
-    }
-
-    // Loads the scene and plays until its Starts have run.
-    public static void Open(string scene)
-    {
-        SceneManager.LoadScene(scene);
-        EngineHost.PlayFrame();
-        EngineHost.PlayFrame();
+        Program.Open("Main Menu");
     }
 
     public static T Find<T>() where T : Component
     {
-        return EngineHost.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<T>()).FirstOrDefault(c => c != null);
+        return (T)Program.FindActive(typeof(T));
     }
 
     public static GameObject Named(string name)

@@ -78,11 +78,11 @@ public class MenuTests
         manager.SetDieOneToMainMenuDie();
         manager.IncrementMenuDieIndex();
         manager.SetDieTwoToMainMenuDie();
-        Game.Open("Classic Roll Die");
+        Program.Open("Classic Roll Die");
         Assert.NotNull(Game.Named("Frost(Clone)"));
-        Game.Open("Classic 1 Player");
+        Program.Open("Classic 1 Player");
         Assert.NotNull(Game.Named("Frost(Clone)"));
-        Game.Open("Classic 2 Player");
+        Program.Open("Classic 2 Player");
         Assert.NotNull(Game.Named("Frost(Clone)"));
         Assert.NotNull(Game.Named("Classic(Clone)"));
     }
@@ -132,11 +132,11 @@ public class MenuTests
         Game.Find<MainMenuPanels>().PlayRollDie();
         EngineHost.PlayFrame();
         Assert.Equal("Neon Roll Die", EngineHost.SceneName);
-        Game.Open("Main Menu");
+        Program.Open("Main Menu");
         Game.Find<MainMenuPanels>().PlaySinglePlayer();
         EngineHost.PlayFrame();
         Assert.Equal("Neon 1 Player", EngineHost.SceneName);
-        Game.Open("Main Menu");
+        Program.Open("Main Menu");
         Game.Find<MainMenuPanels>().PlayTwoPlayer();
         EngineHost.PlayFrame();
         Assert.Equal("Neon 2 Player", EngineHost.SceneName);
@@ -147,7 +147,7 @@ public class MenuTests
     {
         Game.StartNew();
         // Back in the menu, the persistent Purchaser must use this menu's panels.
-        Game.Open("Main Menu");
+        Program.Open("Main Menu");
         EngineHost.PlayFrame();
         Purchaser purchaser = GameManager.instance.GetComponent<Purchaser>();
         MainMenuPanels panels = Game.Find<MainMenuPanels>();

@@ -32,7 +32,7 @@ public class PlayTests
         Assert.Equal("Main Menu", EngineHost.SceneName);
         Assert.Equal(1f, Time.timeScale);
 
-        Game.Open("Classic Roll Die");
+        Program.Open("Classic Roll Die");
         Game.Find<RollDieSceneMgr>().MainMenuPressed();
         EngineHost.PlayFrame();
         Assert.Equal("Main Menu", EngineHost.SceneName);
