@@ -213,8 +213,15 @@ public class GameManager : MonoBehaviour
             // Extract the values from the save file and set their corresponding variables
             // in the GameManager. Also get the list of locked Dice and set them. Do the
             // same to boards as well.
-            SaveFile data = (SaveFile)bf.Deserialize(file);
-            file.Close();
+            SaveFile data;
+            try
+            {
+                data = (SaveFile)bf.Deserialize(file);
+            }
+            finally
+            {
+                file.Close();
+            }
 
             credits = data.save_credits;
             dieOneIndex = data.save_dieOneIndex;
@@ -277,12 +284,18 @@ public class GameManager : MonoBehaviour
         data.SaveDiceCollection(diceCollection.diceCollection);
         data.SaveBoardCollection(boardCollection.boards);
 
-        bf.Serialize(file, data);
-        file.Close();
+        try
+        {
+            bf.Serialize(file, data);
+        }
+        finally
+        {
+            file.Close();
+        }
 
         // Flash the save icon if we're in the main menu.
-        MainMenuPanels mainMenuPanels = GameObject.FindGameObjectWithTag("UI Panels").
-            GetComponent<MainMenuPanels>();
+        GameObject uiPanels = GameObject.FindGameObjectWithTag("UI Panels");
+        MainMenuPanels mainMenuPanels = uiPanels ? uiPanels.GetComponent<MainMenuPanels>() : null;
         if (mainMenuPanels)
         {
             mainMenuPanels.FlashSaveIcon();

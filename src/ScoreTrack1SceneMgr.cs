@@ -266,7 +266,9 @@ public class ScoreTrack1SceneMgr : MonoBehaviour
         }
         if (deathPrefab)
         {
-            GameObject newPrefab = Instantiate(deathPrefab, transform.position, Quaternion.identity);
+            // The effect is placed under the die, with Y forced to 0.
+            Vector3 pos = new Vector3(dieInstance.transform.position.x, 0f, dieInstance.transform.position.z);
+            GameObject newPrefab = Instantiate(deathPrefab, pos, Quaternion.identity);
             Renderer[] newPrefabRenderer = newPrefab.GetComponentsInChildren<Renderer>();
             foreach (Renderer r in newPrefabRenderer)
             {

@@ -394,9 +394,9 @@ public class ScoreTrack2ScenMgr : MonoBehaviour {
             yield return null;
         }
         if (die1DeathPrefab) {
-            // This effect spawns at this manager's position, not at the die's position as player
-            // 2's does.
-            GameObject instance = Instantiate (die1DeathPrefab, transform.position, Quaternion.identity);
+            // The effect is placed under the die, with Y forced to 0, as player 2's is.
+            Vector3 pos = new Vector3 (p1DieInstance.transform.position.x, 0f, p1DieInstance.transform.position.z);
+            GameObject instance = Instantiate (die1DeathPrefab, pos, Quaternion.identity);
             Renderer[] rends = instance.GetComponentsInChildren<Renderer> ();
             foreach (Renderer rend in rends) {
                 // Each renderer gets the die's own material so the shards match the chosen die's

@@ -58,12 +58,13 @@ static class Game
         return (die.transform.rotation * Scenes.FaceDirections[face - 1] - Vector3.up).magnitude < 0.01f;
     }
 
-    // The die turns to face 1, shatters with one vibration and hides; the Game Over panel follows 1.5 s later.
+    // The die turns to face 1, shatters under itself with one vibration and hides; the Game Over panel follows 1.5 s later.
     public static void AssertDieShattersThenGameOver(GameObject die, GameObject gameOverPanel)
     {
         PlayUntil(() => !die.activeSelf);
         Assert.True(ShowsFace(die, 1));
-        Assert.NotNull(Named("Death Shards(Clone)"));
+        Vector3 shards = Named("Death Shards(Clone)").transform.position;
+        Assert.Equal((die.transform.position.x, 0f, die.transform.position.z), (shards.x, shards.y, shards.z));
         Assert.Equal(1, EngineHost.Vibrations);
         EngineHost.Play(1.4f);
         Assert.False(gameOverPanel.activeSelf);

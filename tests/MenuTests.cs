@@ -28,10 +28,15 @@ public class MenuTests
         Game.Find<MainMenuBoard>().ShowNextBoard();
         Game.Find<MainMenuBoard>().UnlockCurrentBoard();
         manager.SetCurrentEquippedBoardIndex(1);
+        // A save away from the menu, with no save icon to flash.
+        Game.Find<MainMenuPanels>().PlayRollDie();
+        EngineHost.PlayFrame();
+        manager.AddCredits(1);
+        manager.Save();
 
         Game.Restart();
         manager = GameManager.instance;
-        Assert.Equal(12, manager.CurrentCreditAmount());
+        Assert.Equal(13, manager.CurrentCreditAmount());
         Assert.Equal(2, manager.GetDieOneIndex());
         Assert.Equal(1, manager.GetDieTwoIndex());
         Assert.Equal(2, manager.GetMenuDieIndex());
