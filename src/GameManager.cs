@@ -341,8 +341,7 @@ public class SaveFile
     {
         for (int i = 0; i < diceCollection.Length; i++)
         {
-            bool temp = diceCollection[i].GetComponent<DieInfo>().dieLocked;
-            diceLockList.Add(temp);
+            diceLockList.Add(diceCollection[i].GetComponent<DieInfo>().dieLocked);
         }
     }
 
@@ -357,8 +356,7 @@ public class SaveFile
     {
         for (int i = 0; i < saveBoardCollection.Length; i++)
         {
-            bool temp = saveBoardCollection[i].GetComponent<BoardInfo>().boardLocked;
-            boardLockList.Add(temp);
+            boardLockList.Add(saveBoardCollection[i].GetComponent<BoardInfo>().boardLocked);
         }
     }
 
