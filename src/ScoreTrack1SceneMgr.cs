@@ -51,7 +51,7 @@ public class ScoreTrack1SceneMgr : MonoBehaviour
         currentScore = gameManager.GetStartingScore();
 
         // Update player current score sum in the game scene.
-        DetermineExtraScore();
+        UpdateScoreText();
 
         // Stop the highlighter on the current score from flashing.
         StopScoreCounterHighlight();
@@ -131,7 +131,7 @@ public class ScoreTrack1SceneMgr : MonoBehaviour
             StopCoroutine(rollCoroutine);
 
         // Update player current score sum in the game scene.
-        DetermineExtraScore();
+        UpdateScoreText();
 
         switch (currentScore % 20)
         {
@@ -284,7 +284,7 @@ public class ScoreTrack1SceneMgr : MonoBehaviour
     }
 
     // Updates the UI score text with the current score.
-    private void DetermineExtraScore()
+    private void UpdateScoreText()
     {
         singlePlayerUI.UpdateScoreText(currentScore);
     }

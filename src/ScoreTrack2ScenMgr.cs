@@ -63,8 +63,8 @@ public class ScoreTrack2ScenMgr : MonoBehaviour {
         player2Score = gameScript.GetStartingScore ();
 
         // Pushes the starting scores to the UI before the dice start rotating to them.
-        DeterminePlayer1ExtraScore ();
-        DeterminePlayer2ExtraScore ();
+        UpdatePlayer1ScoreText ();
+        UpdatePlayer2ScoreText ();
         SelectDie1TargetRotation ();
         SelectDie2TargetRotation ();
     }
@@ -223,7 +223,7 @@ public class ScoreTrack2ScenMgr : MonoBehaviour {
     }
 
     void SelectDie1TargetRotation () {
-        DeterminePlayer1ExtraScore ();
+        UpdatePlayer1ScoreText ();
         // Only one roll coroutine runs per die, so a new press retargets the die instead of
         // fighting an earlier rotation.
         if (die1RollRoutine != null) StopCoroutine (die1RollRoutine);
@@ -309,7 +309,7 @@ public class ScoreTrack2ScenMgr : MonoBehaviour {
     }
 
     void SelectDie2TargetRotation () {
-        DeterminePlayer2ExtraScore ();
+        UpdatePlayer2ScoreText ();
         if (die2RollRoutine != null) StopCoroutine (die2RollRoutine);
 
         switch (player2Score % 20) {
@@ -435,14 +435,11 @@ public class ScoreTrack2ScenMgr : MonoBehaviour {
         sceneUI.ShowGameOverPanel ();
     }
 
-    /// <summary>
-    /// Despite the name, this only pushes the current score to the UI text.
-    /// </summary>
-    void DeterminePlayer1ExtraScore () {
+    void UpdatePlayer1ScoreText () {
         sceneUI.UpdatePlayer1ScoreText (player1Score);
     }
 
-    void DeterminePlayer2ExtraScore () {
+    void UpdatePlayer2ScoreText () {
         sceneUI.UpdatePlayer2ScoreText (player2Score);
     }
 
