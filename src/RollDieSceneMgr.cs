@@ -88,7 +88,7 @@ public class RollDieSceneMgr : MonoBehaviour {
     }
 
     void DetermineTopSideOfDie () {
-        int j = 0;
+        int topSideIndex = 0;
         // The highest Y starts at 0, so if every side-empty is at or below 0 the result stays at
         // index 0.
         float dieSideY = 0f;
@@ -96,12 +96,12 @@ public class RollDieSceneMgr : MonoBehaviour {
         for (int i = 0; i < diceSideEmpties.Length; i++) {
             if (diceSideEmpties [i].position.y > dieSideY) {
                 dieSideY = diceSideEmpties [i].position.y;
-                j = i;
+                topSideIndex = i;
             }
         }
-        SetCameraNavTargetRotation (j);
-        scoreHighLighter.transform.position = diceSideEmpties [j].transform.position;
-        scoreHighLighter.transform.rotation = diceSideEmpties [j].transform.rotation;
+        SetCameraNavTargetRotation (topSideIndex);
+        scoreHighLighter.transform.position = diceSideEmpties [topSideIndex].transform.position;
+        scoreHighLighter.transform.rotation = diceSideEmpties [topSideIndex].transform.rotation;
         scoreHighLighter.SetActive (true);
         rollUIPanel.SetActive (true);
     }
